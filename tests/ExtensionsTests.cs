@@ -1,6 +1,8 @@
 using DSharpPlus;
+using DSharpPlus.CommandsNext;
 using DSharpPlus.Entities;
 using Selfbot;
+using System;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -57,5 +59,14 @@ public class ExtensionsTests
             prompt.ReactAs(user, DiscordEmoji.FromName(null, answer));
         Assert.Equal(expected, await input);
         Assert.Equal(promptAfter, (await channel.GetMessageAsync(prompt.Id))?.Content);
+    }
+
+    [Fact]
+    public async Task KKK_fetches_an_image_of_the_commands_type()
+    {
+        RamMoe.Start("http://127.0.0.1:5123/");
+        Environment.SetEnvironmentVariable("RAM_MOE_URL", "http://127.0.0.1:5123");
+        var json = await new CommandContext { Command = new Command { Name = "pat" } }.KKK(null);
+        Assert.Contains("\"type\":\"pat\"", json);
     }
 }

@@ -53,7 +53,7 @@ namespace Selfbot
 
         public static async Task<string> KKK(this CommandContext ctx,string s)
         {
-            var Results = await string.Format("https://rra.ram.moe/i/r/?type={0}", ctx.Command.Name).GetStringAsync();
+            var Results = await string.Format("{0}/i/r/?type={1}", Environment.GetEnvironmentVariable("RAM_MOE_URL") ?? "https://rra.ram.moe", ctx.Command.Name).GetStringAsync();
             return Results;
         }
 
