@@ -14,6 +14,7 @@ public class ExtensionsTests
         Assert.True("!ping".is_cmd("!ping"));
         Assert.False("!ping x".is_cmd("!ping"));
         Assert.True("!say hi".is_cmd_with_args("!say"));
+        Assert.False("!say".is_cmd_with_args("!say"));
         Assert.False("!say ".is_cmd_with_args("!say"));
         Assert.False("!ping hi".is_cmd_with_args("!say"));
     }

@@ -15,7 +15,7 @@ namespace Selfbot
         //methods
         public static bool is_cmd_with_args(this string s, string v)
         {
-            return s.StartsWith(v) && s.Replace(v + " ", "") != "";
+            return s.StartsWith(v + " ") && s.Replace(v + " ", "") != "";
         }
 
         public static bool is_cmd(this string s, string v)
