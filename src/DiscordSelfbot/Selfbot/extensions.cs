@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Selfbot;
 
 namespace Selfbot
 {
@@ -53,13 +52,12 @@ namespace Selfbot
 
         public static async Task<string> KKK(this CommandContext ctx,string s)
         {
-            var Results = await string.Format("{0}/i/r/?type={1}", Environment.GetEnvironmentVariable("RAM_MOE_URL") ?? "https://rra.ram.moe", ctx.Command.Name).GetStringAsync();
-            return Results;
+            return await string.Format("{0}/i/r/?type={1}", Environment.GetEnvironmentVariable("RAM_MOE_URL") ?? "https://rra.ram.moe", ctx.Command.Name).GetStringAsync();
         }
 
         private static string GetMemory()
         {
-            return Math.Round(((double)GC.GetTotalMemory(true) / (double)1048576), 2).ToString();
+            return Math.Round((double)GC.GetTotalMemory(true) / 1048576, 2).ToString();
         }
 
         public static async Task<string> GetUserInput(DiscordClient client, DiscordMember mem, DiscordChannel channel, string message, int waitfor = 10)
@@ -102,7 +100,7 @@ namespace Selfbot
                         foreach (var reaction in msg.Reactions)
                         {
                             var users = await msg.GetReactionsAsync(reaction.Emoji);
-                            var user = users.Where(s => (mem.Id == s.Id)).FirstOrDefault();
+                            var user = users.Where(s => mem.Id == s.Id).FirstOrDefault();
                             if (user != null)
                             {
                                 if (reaction.Emoji.GetDiscordName() == ":x:")
@@ -113,7 +111,7 @@ namespace Selfbot
                                 else if (reaction.Emoji.GetDiscordName() == ":white_check_mark:")
                                 {
                                     await msg.ModifyAsync("User is banned.", default);
-                                    return ("xD").ToString();
+                                    return "xD";
                                 }
                             }
                         }
