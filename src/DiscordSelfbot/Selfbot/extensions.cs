@@ -27,10 +27,10 @@ namespace Selfbot
             return user.Mention.Replace(">", "").Replace("<", "").Replace("@", "").Replace("!", "").Replace("&", "");
         }
 
-        public static bool CanTag(this DiscordUser m_user)
+        public static bool CanTag(this DiscordUser user)
         {
             foreach (string s in m_tags)
-                if (m_user.CleanTag() == s)
+                if (user.CleanTag() == s)
                     return true;
             return false;
         }
